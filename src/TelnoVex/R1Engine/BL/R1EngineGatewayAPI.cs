@@ -522,7 +522,7 @@ namespace TelnoVex.R1Engine.BL
         }
         public ContractResult<TipoClienteContract> TipoClienteByCodice(string Codice)
         {
-            Logger.Log(nameof(ClienteByNumCard));
+            Logger.Log(nameof(TipoClienteByCodice));
             var contract = Get<ContractResult<TipoClienteContract>, TipoClienteContract>("/api/cliente/Tipi/bycodice/" + Codice);
             return contract;
         }
@@ -1060,8 +1060,8 @@ namespace TelnoVex.R1Engine.BL
                     cardF.Attivo = fidelityCluster.Attivo ?? false ? "Y" : "N";
                     cardF.Canale = fidelityCluster.Canale.HasValue ? ((char)fidelityCluster.Canale.Value).ToString() : "";
                     cardF.CodFidelity = fidelityCluster.CodFidelity;
-                    cardF.DataAggiornamento = cardF.DataAggiornamento;
-                    cardF.DataAssociazioneCliente = cardF.DataAssociazioneCliente;
+                    cardF.DataAggiornamento = fidelityCluster.DataAggiornamento;
+                    cardF.DataAssociazioneCliente = fidelityCluster.DataAssociazioneCliente;
                     cardF.DataBlocco = fidelityCluster.DataDisattivazione;
                     cardF.DataInserimento = fidelityCluster.DataInserimento;
                     cardF.ID_Cluster = fidelityCluster.ClusterId;
@@ -1577,7 +1577,7 @@ namespace TelnoVex.R1Engine.BL
             // Prizes are collected from both Premio and Vendita rows that carry a positive prize
             // id. Duplicate ids are sent once.
             var premiConsegnati = vendita.Righe.Where(p => (p.TipoRiga == TipoRigaVenditaEnum.Premio || p.TipoRiga == TipoRigaVenditaEnum.Vendita) && p.PremioId > 0);
-            if (premiConsegnati != null)
+            if (premiConsegnati.Any())
             {
                 consegnaContract = new GestionePremioContract();
                 consegnaContract.IdVendita = vendita.Id;
