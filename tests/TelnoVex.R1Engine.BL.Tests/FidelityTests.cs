@@ -34,7 +34,8 @@ namespace TelnoVex.R1Engine.BL.Tests
         {
             var salvata = amb.Gateway.SaveFidelity(new FidelityClienteContract { CodFidelity = "FIDJ14", ClusterId = 2, Attivo = true });
             Assert.True(salvata.contract.Id > 0);
-            Assert.Equal((salvata.contract.Id, 2), (amb.Gateway.FidelityByCode<FidelityClienteContract>("FIDJ14").contract.Id, amb.Gateway.FidelityByCode<FidelityClienteContract>("FIDJ14").contract.ClusterId));
+            var letta = amb.Gateway.FidelityByCode<FidelityClienteContract>("FIDJ14").contract;
+            Assert.Equal((salvata.contract.Id, 2), (letta.Id, letta.ClusterId));
             Assert.Equal(HttpStatusCode.BadRequest, amb.Gateway.SaveFidelity(new FidelityClienteContract { CodFidelity = "FIDJ14" }).StatusCode);
             Assert.False(amb.Gateway.FidelityByCode<FidelityClienteContract>("FIDJ14X").httpResult);
         }
