@@ -77,8 +77,8 @@ namespace TelnoVex.R1Engine.Esempio
             using var cmd = conn.CreateCommand();
             cmd.CommandText = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "erp.sql")) + @"
                 INSERT INTO SYS_PROPERTIES VALUES ('RetailOne', @negozio, 'R1ENGINEURL', @url), ('RetailOne', @negozio, 'R1ENGINEON', '1'),
-                    ('RetailOne', '', 'R1ENGINEUID', 'cassa'), ('RetailOne', '', 'R1ENGINEPWD', 'cassa-r1'),
-                    ('RetailOne', '', 'R1ENGINECMP', 'TELNOVEX'), ('RetailOne', '', 'R1ENGINESCH', 'Bearer');
+                    ('RetailOne', '', 'R1ENGINEUID', @uid), ('RetailOne', '', 'R1ENGINEPWD', @pwd),
+                    ('RetailOne', '', 'R1ENGINECMP', @cmp), ('RetailOne', '', 'R1ENGINESCH', @sch);
                 INSERT INTO TD1_OITM_S1 VALUES ('A001', 'TG1', 'C24PE');
                 INSERT INTO TD1_CAMPACQU VALUES ('C24PE', 'PE');
                 INSERT INTO TD1_TAGLIE VALUES ('TG1', 1, 'S'), ('TG1', 2, 'M');
@@ -86,6 +86,10 @@ namespace TelnoVex.R1Engine.Esempio
                 INSERT INTO TD1_CONDPAG VALUES ('CON', 'C'), ('BAN', 'B');";
             cmd.Parameters.AddWithValue("@negozio", negozio);
             cmd.Parameters.AddWithValue("@url", url);
+            cmd.Parameters.AddWithValue("@uid", "cassa");
+            cmd.Parameters.AddWithValue("@pwd", "cassa-r1");
+            cmd.Parameters.AddWithValue("@cmp", "TELNOVEX");
+            cmd.Parameters.AddWithValue("@sch", "Bearer");
             cmd.ExecuteNonQuery();
             return database;
         }
