@@ -74,24 +74,35 @@ namespace TelnoVex.R1Engine.Esempio
             var database = new Database("Data Source=" + Path.Combine(Directory.CreateTempSubdirectory("erp").FullName, "erp.db"));
             using var conn = new SqliteConnection(database.ConnectionString);
             conn.Open();
-            using var cmd = conn.CreateCommand();
-            cmd.CommandText = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "erp.sql")) + @"
-                INSERT INTO SYS_PROPERTIES VALUES ('RetailOne', @negozio, 'R1ENGINEURL', @url), ('RetailOne', @negozio, 'R1ENGINEON', '1'),
-                    ('RetailOne', '', 'R1ENGINEUID', @uid), ('RetailOne', '', 'R1ENGINEPWD', @pwd),
-                    ('RetailOne', '', 'R1ENGINECMP', @cmp), ('RetailOne', '', 'R1ENGINESCH', @sch);
-                INSERT INTO TD1_OITM_S1 VALUES ('A001', 'TG1', 'C24PE');
-                INSERT INTO TD1_CAMPACQU VALUES ('C24PE', 'PE');
-                INSERT INTO TD1_TAGLIE VALUES ('TG1', 1, 'S'), ('TG1', 2, 'M');
-                INSERT INTO TD1_BARCODE VALUES ('A001', 2, '8001234567892');
-                INSERT INTO TD1_CONDPAG VALUES ('CON', 'C'), ('BAN', 'B');";
-            cmd.Parameters.AddWithValue("@negozio", negozio);
-            cmd.Parameters.AddWithValue("@url", url);
-            cmd.Parameters.AddWithValue("@uid", "cassa");
-            cmd.Parameters.AddWithValue("@pwd", "cassa-r1");
-            cmd.Parameters.AddWithValue("@cmp", "TELNOVEX");
-            cmd.Parameters.AddWithValue("@sch", "Bearer");
-            cmd.ExecuteNonQuery();
+            using (var schema = conn.CreateCommand())
+            {
+                schema.CommandText = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "erp.sql"));
+                schema.ExecuteNonQuery();
+            }
+            Scrivi(conn, "SYS_PROPERTIES", new object[] { "RetailOne", negozio, "R1ENGINEURL", url }, new object[] { "RetailOne", negozio, "R1ENGINEON", "1" },
+                new object[] { "RetailOne", "", "R1ENGINEUID", "cassa" }, new object[] { "RetailOne", "", "R1ENGINEPWD", "cassa-r1" },
+                new object[] { "RetailOne", "", "R1ENGINECMP", "TELNOVEX" }, new object[] { "RetailOne", "", "R1ENGINESCH", "Bearer" });
+            Scrivi(conn, "TD1_OITM_S1", new object[] { "A001", "TG1", "C24PE" });
+            Scrivi(conn, "TD1_CAMPACQU", new object[] { "C24PE", "PE" });
+            Scrivi(conn, "TD1_TAGLIE", new object[] { "TG1", 1, "S" }, new object[] { "TG1", 2, "M" });
+            Scrivi(conn, "TD1_BARCODE", new object[] { "A001", 2, "8001234567892" });
+            Scrivi(conn, "TD1_CONDPAG", new object[] { "CON", "C" }, new object[] { "BAN", "B" });
             return database;
+        }
+
+        /// <summary>
+        /// Writes the rows of one ERP table, every value as a parameter.
+        /// </summary>
+        private static void Scrivi(SqliteConnection conn, string tabella, params object[][] righe)
+        {
+            foreach (var riga in righe)
+            {
+                using var cmd = conn.CreateCommand();
+                cmd.CommandText = "INSERT INTO " + tabella + " VALUES (" + string.Join(", ", riga.Select((_, i) => "@p" + i)) + ")";
+                for (int i = 0; i < riga.Length; i++)
+                    cmd.Parameters.AddWithValue("@p" + i, riga[i]);
+                cmd.ExecuteNonQuery();
+            }
         }
     }
 }

@@ -32,20 +32,19 @@ namespace TelnoVex.R1Engine.BL.Tests
             Server.StartAsync().Wait();
             Database = new Database("Data Source=" + Path.Combine(Directory.CreateTempSubdirectory("erp").FullName, "erp.db"));
             Esegui(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "erp.sql")));
-            var impostazioni = new[] { (Negozio, "R1ENGINEURL", Url), (Negozio, "R1ENGINEON", "1"), ("", "R1ENGINEUID", Archivio.UserName),
-                ("", "R1ENGINEPWD", Archivio.Password), ("", "R1ENGINECMP", Archivio.CompanyKey), ("", "R1ENGINESCH", Archivio.Schema) };
-            foreach (var (negozio, nome, valore) in impostazioni)
-                Esegui("INSERT INTO SYS_PROPERTIES VALUES ('RetailOne', @p0, @p1, @p2)", negozio, nome, valore);
-            Esegui("INSERT INTO TD1_OITM_S1 VALUES ('A001','TG1','C24PE'), ('A002','TG1','C24AI'), ('A003','TG2','C24CO'), ('A004','TG1','C24SS')");
-            Esegui("INSERT INTO TD1_CAMPACQU VALUES ('C24PE','PE'), ('C24AI','FW'), ('C24CO','XX'), ('C24SS','SS')");
-            Esegui("INSERT INTO TD1_TAGLIE VALUES ('TG1',1,'S'), ('TG1',2,'M'), ('TG2',1,'UNICA')");
-            Esegui("INSERT INTO TD1_BARCODE VALUES ('A001',2,'8001234567892'), ('A002',1,'8001234567908')");
-            Esegui("INSERT INTO TD1_CONDPAG VALUES ('CON','C'), ('BAN','B'), ('CCR','R'), ('ASS','A')");
+            Scrivi("SYS_PROPERTIES", new object[] { "RetailOne", Negozio, "R1ENGINEURL", Url }, new object[] { "RetailOne", Negozio, "R1ENGINEON", "1" },
+                new object[] { "RetailOne", "", "R1ENGINEUID", Archivio.UserName }, new object[] { "RetailOne", "", "R1ENGINEPWD", Archivio.Password },
+                new object[] { "RetailOne", "", "R1ENGINECMP", Archivio.CompanyKey }, new object[] { "RetailOne", "", "R1ENGINESCH", Archivio.Schema });
+            Scrivi("TD1_OITM_S1", new object[] { "A001", "TG1", "C24PE" }, new object[] { "A002", "TG1", "C24AI" }, new object[] { "A003", "TG2", "C24CO" }, new object[] { "A004", "TG1", "C24SS" });
+            Scrivi("TD1_CAMPACQU", new object[] { "C24PE", "PE" }, new object[] { "C24AI", "FW" }, new object[] { "C24CO", "XX" }, new object[] { "C24SS", "SS" });
+            Scrivi("TD1_TAGLIE", new object[] { "TG1", 1, "S" }, new object[] { "TG1", 2, "M" }, new object[] { "TG2", 1, "UNICA" });
+            Scrivi("TD1_BARCODE", new object[] { "A001", 2, "8001234567892" }, new object[] { "A002", 1, "8001234567908" });
+            Scrivi("TD1_CONDPAG", new object[] { "CON", "C" }, new object[] { "BAN", "B" }, new object[] { "CCR", "R" }, new object[] { "ASS", "A" });
             // Sale 1 (local id 10, on the server as 7001), its return 2 by an intercompany store
             // code written in other case, and its cancellation 3.
-            Esegui("INSERT INTO TD1_VEN_T VALUES (1,10,1,'NEG01',7001,NULL), (2,11,1,'NEG01',0,NULL), (3,12,1,'NEG01',0,10)");
-            Esegui("INSERT INTO TD1_VEN_R VALUES (2,5,10,1)");
-            Esegui("INSERT INTO SYS_WHSINTERCOMP VALUES (5,'neg01')");
+            Scrivi("TD1_VEN_T", new object[] { 1, 10, 1, Negozio, 7001, DBNull.Value }, new object[] { 2, 11, 1, Negozio, 0, DBNull.Value }, new object[] { 3, 12, 1, Negozio, 0, 10 });
+            Scrivi("TD1_VEN_R", new object[] { 2, 5, 10, 1 });
+            Scrivi("SYS_WHSINTERCOMP", new object[] { 5, "neg01" });
             Gateway.Init(Negozio, Database);
         }
 
@@ -64,6 +63,15 @@ namespace TelnoVex.R1Engine.BL.Tests
             for (int i = 0; i < valori.Length; i++)
                 cmd.Parameters.AddWithValue("@p" + i, valori[i]);
             cmd.ExecuteNonQuery();
+        }
+
+        /// <summary>
+        /// Writes the rows of one ERP table, every value as a parameter.
+        /// </summary>
+        private void Scrivi(string tabella, params object[][] righe)
+        {
+            foreach (var riga in righe)
+                Esegui("INSERT INTO " + tabella + " VALUES (" + string.Join(", ", riga.Select((_, i) => "@p" + i)) + ")", riga);
         }
 
         public static long NuovaCarta()
