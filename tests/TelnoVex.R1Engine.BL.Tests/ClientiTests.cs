@@ -177,8 +177,10 @@ namespace TelnoVex.R1Engine.BL.Tests
             var server = amb.Gateway.SaveCliente(nuovo).contract;
             riga["onServer"] = server.Id;
             riga["via"] = "Via Manzoni";
+            riga["tipoCard"] = "NESSUNO";
             var modifica = amb.Gateway.MakeClienteContract(dati, riga, false, out _);
-            Assert.Equal(server.Id, modifica.Id);
+            // A type code the server does not know leaves the type empty.
+            Assert.Equal((server.Id, (int?)null), (modifica.Id, modifica.TipoClienteId));
             Assert.Empty(modifica.Negozi);
             var domicilio = modifica.Indirizzi.Single(i => i.Tipo == TipoIndirizzoEnum.Domicilio);
             Assert.Equal((server.Indirizzi.Single(i => i.Tipo == TipoIndirizzoEnum.Domicilio).Id, server.Id, "Via Manzoni"), (domicilio.Id, domicilio.ClienteId, domicilio.Via));

@@ -85,6 +85,11 @@ namespace TelnoVex.R1Engine.BL.Tests
             Assert.Equal(id, amb.Gateway.RegistraVendita(vendita, Dati("BSR-J36")));
             Assert.Equal(225m, FidelityTests.Saldo(amb.Gateway.GetTotalePuntiByCodFidelity("FIDJ36")));
             Assert.Single(amb.Archivio.Vendite, v => v.IdLocale == 3601);
+
+            // A gateway whose sign-in is refused cannot save the sale: -1, not an exception.
+            var rifiutato = Ambiente.NuovoGateway();
+            Ambiente.Chiama(rifiutato, "Init", amb.Url, amb.Archivio.UserName, "sbagliata", amb.Archivio.CompanyKey, amb.Archivio.Schema, "signin", amb.Database);
+            Assert.Equal(-1, Ambiente.Chiama(rifiutato, "RegistraVendita", Locale(3602, null), new DataSet()));
         }
 
         [Fact]
@@ -101,6 +106,14 @@ namespace TelnoVex.R1Engine.BL.Tests
             var aggiornata = amb.Gateway.Sale(id).contract;
             Assert.Equal((140m, 71m), (aggiornata.Totale, aggiornata.Righe[0].Totale));
             Assert.Equal(righe, aggiornata.Righe.Select(r => r.Id));
+
+            // A row the server copy lacks goes up as a new row; a sale the server lacks gives -1.
+            vendita.Righe.Add(new VenditaRiga { ID_Riga = 3, TipRiga = TipoRiga.Vendita, ItemCode = "A003", IndTag = 1, Barcode = "", Qta = 1, NetRiga = 10m });
+            Assert.Equal(id, amb.Gateway.AggiornaVendita(vendita));
+            var conNuova = amb.Gateway.Sale(id).contract.Righe;
+            Assert.Equal((3, righe[1]), (conNuova.Count, conNuova[1].Id));
+            vendita.OnServer = 999999;
+            Assert.Equal(-1, amb.Gateway.AggiornaVendita(vendita));
         }
 
         [Fact]

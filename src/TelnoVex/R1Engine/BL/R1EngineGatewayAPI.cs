@@ -936,7 +936,7 @@ namespace TelnoVex.R1Engine.BL
             card.Cellulare = contract.Cellulare;
             card.DataAttivazione = contract.DataAttivazione;
             card.DataAggiornamento = contract.DataUpd;
-            card.DataInserimento = contract.DataRegistrazione;
+            card.DataInserimento = contract.DataIns;
             card.DataRegistrazione = contract.DataRegistrazione;
             card.DataScadenza = contract.DataScadenza;
             card.Email = contract.Email;
@@ -1139,7 +1139,7 @@ namespace TelnoVex.R1Engine.BL
             {
                 // This costs one extra HTTP call per customer to turn the local type code into the
                 // server type id.
-                oCard.TipoClienteId = TipoClienteByCodice(dr["tipoCard"].ToString()).contract.Id;
+                oCard.TipoClienteId = TipoClienteByCodice(dr["tipoCard"].ToString()).contract?.Id;
             }
             else
             {
@@ -2008,7 +2008,7 @@ namespace TelnoVex.R1Engine.BL
             {
                 var v = SaveSale(venditaContract);
                 businessLogic = v.httpResult;
-                idven = v.contract.Id;
+                idven = v.contract?.Id ?? -1;
             }
             else
             {
@@ -2118,7 +2118,7 @@ namespace TelnoVex.R1Engine.BL
 
                 var v = UpdateSale(venditaContract);
                 businessLogic = v.httpResult;
-                int idven = v.contract.Id;
+                int idven = v.contract?.Id ?? -1;
                 if (businessLogic)
                     result = idven;
             }
@@ -2287,10 +2287,10 @@ namespace TelnoVex.R1Engine.BL
             foreach (var r in vendita.Righe)
             {
                 riga = new VenditaRigaContract();
-                // This needs the server sale to have been fetched and to contain a row with the
-                // same number. Otherwise the dereference throws.
-                riga.Id = venditaContract.Righe.Where(p => p.NumeroRiga == r.ID_Riga).FirstOrDefault().Id;
-                riga.VenditaId = venditaContract.Id;
+                // A row that the server copy lacks, or every row when the fetch failed, goes up
+                // with Id 0.
+                riga.Id = venditaContract?.Righe.Where(p => p.NumeroRiga == r.ID_Riga).FirstOrDefault()?.Id ?? 0;
+                riga.VenditaId = result.Id;
                 riga.CodiceArticolo = r.ItemCode;
                 riga.CodiceBruciatura = r.CodBruciatura;
                 riga.CodicePromozione = r.CodPromo;
@@ -2319,7 +2319,7 @@ namespace TelnoVex.R1Engine.BL
                 {
                     pag = new PagamentoVenditaContract();
                     pag.Id = 0;
-                    pag.VenditaId = venditaContract.Id;
+                    pag.VenditaId = result.Id;
                     pag.Importo = p.Importo;
                     pag.Divisa = vendita.DocCur;
                     pag.TipoPagamento = GetTipoPagamento(p.CodPag);
@@ -2331,7 +2331,7 @@ namespace TelnoVex.R1Engine.BL
             {
                 pag = new PagamentoVenditaContract();
                 pag.Id = 0;
-                pag.VenditaId = venditaContract.Id;
+                pag.VenditaId = result.Id;
                 pag.Importo = vendita.TotPag;
                 pag.Divisa = vendita.DocCur;
                 pag.TipoPagamento = GetTipoPagamento(vendita.CodPag);
