@@ -67,7 +67,7 @@ namespace TelnoVex.R1Engine.BL
                 enginePWD = DBProperties.GetInstance().GetStringValue(whsCode, "R1ENGINEPWD", "RetailOne");
                 engineCMP = DBProperties.GetInstance().GetStringValue(whsCode, "R1ENGINECMP", "RetailOne");
                 engineSCH = DBProperties.GetInstance().GetStringValue(whsCode, "R1ENGINESCH", "RetailOne");
-                engineON = DBProperties.GetInstance().GetStringValue(whsCode, "R1ENGINEON", "RetailOne") == "1" ? true : false;
+                engineON = DBProperties.GetInstance().GetStringValue(whsCode, "R1ENGINEON", "RetailOne") == "1";
                 Initialized = true;
                 Database = database;
                 // The initial sign-in happens only when the engine is enabled and no token exists
@@ -970,7 +970,7 @@ namespace TelnoVex.R1Engine.BL
             card.TFDocumentType = contract.TFDocumentType;
             // PersonaFisica values map to "Y" for Fisica, "N" for Giuridica and "G" for
             // EntePubblico. This mirrors the reverse mapping in MakeClienteContract.
-            if (contract.PersonaFisica.HasValue && contract.PersonaFisica.HasValue)
+            if (contract.PersonaFisica.HasValue)
             {
                 switch (contract.PersonaFisica.Value)
                 {
@@ -1187,15 +1187,15 @@ namespace TelnoVex.R1Engine.BL
             oCard.Reparto = (dr["reparto"] != DBNull.Value) ? (string)dr["reparto"] : "";
             oCard.Sconto1Tot = (double)((dr["sconto1tot"] != DBNull.Value) ? (decimal)dr["sconto1tot"] : 0);
 
-            oCard.Privacy0 = (dr["privacy0"] != DBNull.Value) && ((string)dr["privacy0"]).Equals("Y") ? true : false;
-            oCard.Privacy1 = (dr["privacy1"] != DBNull.Value) && ((string)dr["privacy1"]).Equals("Y") ? true : false;
-            oCard.Privacy2 = (dr["privacy2"] != DBNull.Value) && ((string)dr["privacy2"]).Equals("Y") ? true : false;
-            oCard.Privacy3 = (dr["privacy3"] != DBNull.Value) && ((string)dr["privacy3"]).Equals("Y") ? true : false;
-            oCard.Privacy4 = (dr["privacy4"] != DBNull.Value) && ((string)dr["privacy4"]).Equals("Y") ? true : false;
-            oCard.Privacy5 = (dr["privacy5"] != DBNull.Value) && ((string)dr["privacy5"]).Equals("Y") ? true : false;
-            oCard.Privacy6 = (dr["privacy6"] != DBNull.Value) && ((string)dr["privacy6"]).Equals("Y") ? true : false;
-            oCard.Privacy7 = (dr["privacy7"] != DBNull.Value) && ((string)dr["privacy7"]).Equals("Y") ? true : false;
-            oCard.Privacy8 = (dr["privacy8"] != DBNull.Value) && ((string)dr["privacy8"]).Equals("Y") ? true : false;
+            oCard.Privacy0 = (dr["privacy0"] != DBNull.Value) && ((string)dr["privacy0"]).Equals("Y");
+            oCard.Privacy1 = (dr["privacy1"] != DBNull.Value) && ((string)dr["privacy1"]).Equals("Y");
+            oCard.Privacy2 = (dr["privacy2"] != DBNull.Value) && ((string)dr["privacy2"]).Equals("Y");
+            oCard.Privacy3 = (dr["privacy3"] != DBNull.Value) && ((string)dr["privacy3"]).Equals("Y");
+            oCard.Privacy4 = (dr["privacy4"] != DBNull.Value) && ((string)dr["privacy4"]).Equals("Y");
+            oCard.Privacy5 = (dr["privacy5"] != DBNull.Value) && ((string)dr["privacy5"]).Equals("Y");
+            oCard.Privacy6 = (dr["privacy6"] != DBNull.Value) && ((string)dr["privacy6"]).Equals("Y");
+            oCard.Privacy7 = (dr["privacy7"] != DBNull.Value) && ((string)dr["privacy7"]).Equals("Y");
+            oCard.Privacy8 = (dr["privacy8"] != DBNull.Value) && ((string)dr["privacy8"]).Equals("Y");
 
             oCard.Misura1 = (dr["misura1"] != DBNull.Value) ? (string)dr["misura1"] : "";
             oCard.Misura2 = (dr["misura2"] != DBNull.Value) ? (string)dr["misura2"] : "";
@@ -1241,7 +1241,7 @@ namespace TelnoVex.R1Engine.BL
             oCard.CardID = (dr.Table.Columns.Contains("CardID") && dr["CardID"] != DBNull.Value) ? (string)dr["CardID"] : "";
             oCard.Note = (dr["Note"] != DBNull.Value) ? (string)dr["Note"] : "";
             oCard.ScontoRaggiunto = (double)((dr["ScontoRaggiunto"] != DBNull.Value) ? (decimal)dr["ScontoRaggiunto"] : 0);
-            oCard.FidelityAttiva = (dr["FidelityAttiva"] != DBNull.Value) && ((string)dr["FidelityAttiva"]).Equals("Y") ? true : false;
+            oCard.FidelityAttiva = (dr["FidelityAttiva"] != DBNull.Value) && ((string)dr["FidelityAttiva"]).Equals("Y");
             oCard.TFDocumentCountry = (dr["TFDocumentCountry"] != DBNull.Value) ? (string)dr["TFDocumentCountry"] : "";
             oCard.TFDocumentNumber = (dr["TFDocumentNumber"] != DBNull.Value) ? (string)dr["TFDocumentNumber"] : "";
             oCard.TFDocumentType = (dr["TFDocumentType"] != DBNull.Value) ? (string)dr["TFDocumentType"] : "";
@@ -1254,7 +1254,7 @@ namespace TelnoVex.R1Engine.BL
             // This is built with a single space, so a missing first or last name leaves a leading
             // or trailing space.
             oCard.Nome_Cognome = oCard.Nome + ' ' + oCard.Cognome;
-            oCard.IsPhygital = (dr["IsPhygital"] != DBNull.Value) && ((string)dr["IsPhygital"]).Equals("Y") ? true : false;
+            oCard.IsPhygital = (dr["IsPhygital"] != DBNull.Value) && ((string)dr["IsPhygital"]).Equals("Y");
 
             IndirizzoClienteContract indirizzo = new();
             // Each address takes the id of the server address of the same type when one exists, or
@@ -1281,7 +1281,7 @@ namespace TelnoVex.R1Engine.BL
                 indirizzo.Id = oCard.Id;
                 indirizzo.ClienteId = 0;
             }
-            indirizzo.Tipo = (TipoIndirizzoEnum.Domicilio);
+            indirizzo.Tipo = TipoIndirizzoEnum.Domicilio;
             indirizzo.Via = (dr["via"] != DBNull.Value) ? (string)dr["via"] : "";
             indirizzo.NumCivico = (dr["NumCivico"] != DBNull.Value) ? (string)dr["NumCivico"] : "";
             indirizzo.Cap = (dr["cap"] != DBNull.Value) ? (string)dr["cap"] : "";
@@ -1421,7 +1421,7 @@ namespace TelnoVex.R1Engine.BL
                         {
                             fidelityCluster.Id = (drFidelity["OnServer"] != DBNull.Value) && ((int)drFidelity["OnServer"] > 0) ? (int)drFidelity["OnServer"] : 0;
                             fidelityCluster.ClienteId = oCard.Id;
-                            fidelityCluster.Attivo = (drFidelity["Attivo"] != DBNull.Value) && ((string)drFidelity["Attivo"]).Equals("Y") ? true : false;
+                            fidelityCluster.Attivo = (drFidelity["Attivo"] != DBNull.Value) && ((string)drFidelity["Attivo"]).Equals("Y");
                             // This direct cast throws if ID_Cluster is null for a card the server
                             // does not know.
                             fidelityCluster.ClusterId = (int)drFidelity["ID_Cluster"];
@@ -1429,7 +1429,7 @@ namespace TelnoVex.R1Engine.BL
                             fidelityCluster.CodiceNegozioDisattivazione = (drFidelity["NegozioBlocco"] != DBNull.Value) ? (string)drFidelity["NegozioBlocco"] : null;
                             fidelityCluster.DataAssociazioneCliente = (drFidelity["DataAssociazioneCliente"] != DBNull.Value) ? (DateTime)drFidelity["DataAssociazioneCliente"] : null;
                             fidelityCluster.DataDisattivazione = (drFidelity["DataBlocco"] != DBNull.Value) ? (DateTime)drFidelity["DataBlocco"] : null;
-                            fidelityCluster.Predefinita = (drFidelity["Predefinita"] != DBNull.Value) && ((string)drFidelity["Predefinita"]).Equals("Y") ? true : false;
+                            fidelityCluster.Predefinita = (drFidelity["Predefinita"] != DBNull.Value) && ((string)drFidelity["Predefinita"]).Equals("Y");
                         }
                         oCard.Fidelities.Add(fidelityCluster);
                     }
