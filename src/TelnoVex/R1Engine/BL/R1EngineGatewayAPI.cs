@@ -1385,7 +1385,7 @@ namespace TelnoVex.R1Engine.BL
             }
             if (cardobj.Tables.Contains("SYS_CLIENTI_FIDELITY"))
             {
-                FidelityClienteContract fidelityCluster = new FidelityClienteContract();
+                FidelityClienteContract fidelityCluster;
                 var tbl = cardobj.Tables["SYS_CLIENTI_FIDELITY"];
                 if (tbl.Rows.Count > 0)
                 {
@@ -1534,7 +1534,7 @@ namespace TelnoVex.R1Engine.BL
             }
             else
             {
-                TadOne.Common.Logging.Logger.Error(string.Format("Cliente numcard {0} non trovato, impossibile assegnare il passaggio a negozio {1}", numcard, codmag), Database);
+                Logger.Error(string.Format("Cliente numcard {0} non trovato, impossibile assegnare il passaggio a negozio {1}", numcard, codmag), Database);
                 return false;
             }
             return true;
@@ -1993,8 +1993,7 @@ namespace TelnoVex.R1Engine.BL
                 if (!HasMicroservice(MicroserviceEnum.Reward))
                     return 0;
             Logger.Log("RegistraVenditaR1Engine");
-            var venditaContract = new VenditaContract();
-            venditaContract = MakeVenditaContract(vendita, dati);
+            var venditaContract = MakeVenditaContract(vendita, dati);
             int idven = 0;
             bool businessLogic = true;
             // This looks up an existing server sale by local id, store, till and channel before
@@ -2046,8 +2045,7 @@ namespace TelnoVex.R1Engine.BL
                         }
                     }
                     //se sono stati scaricati premi fidelity:
-                    GestionePremioContract? ritiro = null;
-                    ritiro = MakeConsegnaPremioContract(venditaContract);
+                    GestionePremioContract? ritiro = MakeConsegnaPremioContract(venditaContract);
                     if (ritiro != null)
                     {
                         //se non sono gia stati aggiunti via ws:
@@ -2110,8 +2108,7 @@ namespace TelnoVex.R1Engine.BL
                     return 0;
             Logger.Log("AggiornaVenditaR1Engine");
             // se c'è già la vendita in R1Engine la aggiorna
-            var venditaContract = new VenditaContract();
-            venditaContract = MakeUpdateVenditaContract(vendita);
+            var venditaContract = MakeUpdateVenditaContract(vendita);
             bool businessLogic = true;
             if (venditaContract != null)
             {
@@ -2137,7 +2134,7 @@ namespace TelnoVex.R1Engine.BL
             result.NumCassa = vendita.NumCas;
             // RtType is a one-character string whose character code is the underlying value of
             // TipoVenditaEnum.
-            result.RtType = (TipoVenditaEnum)Enum.ToObject(typeof(TipoVenditaEnum), (UInt16)char.Parse((string)vendita.RtType));
+            result.RtType = (TipoVenditaEnum)Enum.ToObject(typeof(TipoVenditaEnum), (UInt16)char.Parse(vendita.RtType));
             result.Totale = vendita.TotSco;
             // TotQta is cast to decimal for the contract.
             result.TotaleQta = (decimal)vendita.TotQta;
@@ -2263,7 +2260,7 @@ namespace TelnoVex.R1Engine.BL
             }
             result.Negozio = vendita.CodMag;
             result.NumCassa = vendita.NumCas;
-            result.RtType = (TipoVenditaEnum)Enum.ToObject(typeof(TipoVenditaEnum), (UInt16)char.Parse((string)vendita.RtType));
+            result.RtType = (TipoVenditaEnum)Enum.ToObject(typeof(TipoVenditaEnum), (UInt16)char.Parse(vendita.RtType));
             result.Totale = vendita.TotSco;
             result.TotaleQta = (decimal)vendita.TotQta;
             result.Sconto = vendita.Sconto1;
