@@ -464,46 +464,42 @@ namespace TelnoVex.R1Engine.BL
             Result.ContractSearchResponse = null;
             try
             {
-                try
+                if (!engineON)
                 {
-                    if (!engineON)
-                    {
-                        return Result;
-                    }
-                    string url = engineURL + API;
-                    HttpResponseMessage response = oHttpClient.PostAsync(url, new StringContent(JsonConvert.SerializeObject(oSearchRequest), System.Text.Encoding.UTF8, "application/json")).Result;
-                    if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
-                    {
-                        AuthenticationSignin();
-                        response = oHttpClient.PostAsync(url, new StringContent(JsonConvert.SerializeObject(oSearchRequest),
-                        System.Text.Encoding.UTF8, "application/json")).Result;
-                    }
-                    if (response.StatusCode == System.Net.HttpStatusCode.OK)
-                    {
-                        Result.ContractSearchResponse = JsonConvert.DeserializeObject<ContractSearchResponse<TContractReturn>>(response.Content.ReadAsStringAsync().Result);
-                        Result.httpResult = true;
-                    }
-                    if (response.StatusCode == System.Net.HttpStatusCode.NotFound)
-                    {
-                        Result.httpResult = false;
-                    }
-                    if (response.StatusCode == System.Net.HttpStatusCode.BadRequest)
-                    {
-                        Result.httpResult = false;
-                        List<ValidationResult> lErrors = JsonConvert.DeserializeObject<List<ValidationResult>>(response.Content.ReadAsStringAsync().Result);
-                        foreach (ValidationResult error in lErrors)
-                        {
-                            Logger.Error("Get -> BadRequest: " + error.ErrorCode.ToString() + " " + error.Message, Database);
-                        }
-                    }
+                    return Result;
                 }
-
-                catch (Exception ex)
+                string url = engineURL + API;
+                HttpResponseMessage response = oHttpClient.PostAsync(url, new StringContent(JsonConvert.SerializeObject(oSearchRequest), System.Text.Encoding.UTF8, "application/json")).Result;
+                if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                 {
-                    Logger.Error(ex, Database, nameof(Filter));
+                    AuthenticationSignin();
+                    response = oHttpClient.PostAsync(url, new StringContent(JsonConvert.SerializeObject(oSearchRequest),
+                    System.Text.Encoding.UTF8, "application/json")).Result;
+                }
+                if (response.StatusCode == System.Net.HttpStatusCode.OK)
+                {
+                    Result.ContractSearchResponse = JsonConvert.DeserializeObject<ContractSearchResponse<TContractReturn>>(response.Content.ReadAsStringAsync().Result);
+                    Result.httpResult = true;
+                }
+                if (response.StatusCode == System.Net.HttpStatusCode.NotFound)
+                {
+                    Result.httpResult = false;
+                }
+                if (response.StatusCode == System.Net.HttpStatusCode.BadRequest)
+                {
+                    Result.httpResult = false;
+                    List<ValidationResult> lErrors = JsonConvert.DeserializeObject<List<ValidationResult>>(response.Content.ReadAsStringAsync().Result);
+                    foreach (ValidationResult error in lErrors)
+                    {
+                        Logger.Error("Get -> BadRequest: " + error.ErrorCode.ToString() + " " + error.Message, Database);
+                    }
                 }
             }
-            finally { }
+
+            catch (Exception ex)
+            {
+                Logger.Error(ex, Database, nameof(Filter));
+            }
             return Result;
         }
         // ==== CLIENTE ==== 
