@@ -1080,11 +1080,11 @@ namespace TelnoVex.R1Engine.BL
             string codice = string.Empty;
             try
             {
-                dynamic OTC = Get<ContractResult<object>>($"/api/cliente/tipi/{tipoClienteId}");
+                dynamic oTipoCliente = Get<ContractResult<object>>($"/api/cliente/tipi/{tipoClienteId}");
                 
-                if (OTC != null)
+                if (oTipoCliente != null)
                 {
-                    dynamic tipo = JsonConvert.DeserializeObject(OTC.contract);
+                    dynamic tipo = JsonConvert.DeserializeObject(oTipoCliente.contract);
                     if (tipo != null)
                         codice = tipo.Codice.ToString();
                 }
